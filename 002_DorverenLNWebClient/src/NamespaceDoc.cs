@@ -1,0 +1,10 @@
+namespace Dorveren.LN.WebClient
+{
+    /// <summary>
+    /// Empty class used only as a place to attach namespace documentation.
+    /// </summary>
+    internal class NamespaceDoc
+    {
+    }
+
+}
