@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.Windows;
 using System.Windows.Forms;
 using Microsoft.ManagementConsole;
-using Cytarex.CommonAdmin;
 
 namespace Dorveren.Cloud.Printing.UI
 {

@@ -173,6 +173,7 @@ namespace Dorveren.Cloud.Printing.UI
                 // either way.
                 configDoc.DocumentElement.AppendChild(element);
                 Children.Add(new ConnectionNode(element));
+                SnapIn.IsModified = true;
             }
             dialog.Dispose();
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Adapter4Erp.impl.util.encryption;
-using Dorveren.Cloud.Printing.LN;
 using Dorveren.Cloud.Printing.UI.Properties;
 using Microsoft.ManagementConsole;
 

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.ComponentModel.Design;
 using Microsoft.ManagementConsole;
-using Microsoft.ManagementConsole.WinFormsSnapInHelper;
 using System.Windows.Forms;
 using Dorveren.Cloud.Printing.UI.Properties;
 using System.ComponentModel;

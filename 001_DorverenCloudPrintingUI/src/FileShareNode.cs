@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.ComponentModel.Design;
 using Microsoft.ManagementConsole;
-using Microsoft.ManagementConsole.WinFormsSnapInHelper;
 using System.Windows.Forms;
 using Dorveren.Cloud.Printing.UI.Properties;
 using ServiceCore;

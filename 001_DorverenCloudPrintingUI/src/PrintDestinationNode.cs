@@ -30,8 +30,8 @@ namespace Dorveren.Cloud.Printing.UI {
             }
         }
 
-        public XmlNode Config {
-            get { return this.config; }
+        public XmlElement Config {
+            get { return (XmlElement)this.config; }
             set { this.config = value; }
         }
 

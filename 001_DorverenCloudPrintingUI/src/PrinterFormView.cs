@@ -1,5 +1,4 @@
 using Microsoft.ManagementConsole;
-using Microsoft.ManagementConsole.WinFormsSnapInHelper;
 using ServiceCore;
 using System.Windows.Forms;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 using Dorveren.Cloud.Printing.UI.Properties;
 using Microsoft.ManagementConsole;
-using Microsoft.ManagementConsole.WinFormsSnapInHelper;
 using ServiceCore;
 
 namespace Dorveren.Cloud.Printing.UI

@@ -17,9 +17,11 @@ namespace Dorveren.Cloud.Printing.UI
 	{
 		/// <summary>
 		/// Only a service on the same machine can be reached, because the address uses localhost.
+		/// Under Mono, which has no named-pipe client, it uses TCP instead.
 		/// </summary>
 		public QueryClient()
-			: base(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), new EndpointAddress("net.pipe://localhost/QueryService"))
+			: base(Type.GetType("Mono.Runtime") == null ? (System.ServiceModel.Channels.Binding)new NetNamedPipeBinding(NetNamedPipeSecurityMode.None) : new NetTcpBinding(SecurityMode.None),
+				new EndpointAddress(Type.GetType("Mono.Runtime") == null ? "net.pipe://localhost/QueryService" : "net.tcp://localhost:8735/QueryService"))
 		{
 		}
 

@@ -133,6 +133,10 @@ namespace Dorveren.Cloud.Printing.UI
             }
         }
 
+        internal void BrowseTargetFolder()
+        {
+        }
+
         /// <summary>
         /// Validates the user settings of the current model and shows test results in a dialog.
         /// </summary>

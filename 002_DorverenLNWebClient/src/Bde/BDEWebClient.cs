@@ -123,7 +123,6 @@ namespace Dorveren.LN.WebClient.Bde
 
       ControlArea controlArea = CreateControlArea<T>(bdeData);
 
-      String bdemodel = bdeData.BdeModel;
       responseMessage = new BDEResponseData<T>();
       DataAreaReceived dataAreaCallback = null;
       // When the caller discards the reply data, no callback is passed and any DataArea in the
