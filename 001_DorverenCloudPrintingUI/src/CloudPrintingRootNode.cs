@@ -336,7 +336,7 @@ namespace Dorveren.Cloud.Printing.UI
             catch (Exception e)
             {
                 Trace.TraceError("Unable to start DorverenCloudPrinting service: {0}", e.Message);
-                MessageBox.Show(Resources.Error_StartService_message + e.Message, Resources.Error_StartService_title,
+                MessageBox.Show(String.Format(Resources.Error_StartService_message, e.Message), Resources.Error_StartService_title,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             OnServiceStatusChanged();
@@ -364,7 +364,7 @@ namespace Dorveren.Cloud.Printing.UI
             catch (Exception e)
             {
                 Trace.TraceError("Unable to stop DorverenCloudPrinting service: {0}", e.Message);
-                MessageBox.Show(Resources.Error_StopService_message + e.Message, Resources.Error_StopService_title,
+                MessageBox.Show(String.Format(Resources.Error_StopService_message, e.Message), Resources.Error_StopService_title,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             OnServiceStatusChanged();
@@ -384,7 +384,7 @@ namespace Dorveren.Cloud.Printing.UI
             catch (Exception e)
             {
                 Trace.TraceError("Unable to Reload DorverenCloudPrinting: {0}", e.Message);
-                MessageBox.Show(Resources.Error_ReloadService_message + e.Message, Resources.Error_ReloadService_title,
+                MessageBox.Show(String.Format(Resources.Error_ReloadService_message, e.Message), Resources.Error_ReloadService_title,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             OnServiceStatusChanged();

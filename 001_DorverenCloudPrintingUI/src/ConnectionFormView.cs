@@ -219,8 +219,8 @@ namespace Dorveren.Cloud.Printing.UI
             {
                 client = new QueryClient();
                 LNConnectionData connData = GetConnectionData();
-                // A null result means success; any other string is the failure text added after
-                // the failure prefix.
+                // A null result means success; any other string is the failure text filled into
+                // the failure message.
                 testResult = client.TestConnection(connData);
                 client.Close();
             }
@@ -235,7 +235,7 @@ namespace Dorveren.Cloud.Printing.UI
             // text.
             String testResultStr = (testResult == null) 
                 ? Dorveren.Cloud.Printing.UI.Properties.Resources.TestResult_success
-                : Dorveren.Cloud.Printing.UI.Properties.Resources.TestResult_failure + testResult;
+                : String.Format(Dorveren.Cloud.Printing.UI.Properties.Resources.TestResult_failure, testResult);
 
             String testResultTitle = Dorveren.Cloud.Printing.UI.Properties.Resources.TestResult_title;
             MessageBoxIcon messageIcon = (testResult == null) ? MessageBoxIcon.Information : MessageBoxIcon.Error;
@@ -261,11 +261,11 @@ namespace Dorveren.Cloud.Printing.UI
                 messageIcon = MessageBoxIcon.Information;
                 client.Close();
             }
-            catch
+            catch (Exception ex)
             {
                 // This will occur, if the user has not selected a valid connection to 
                 // the remote Cloud Printing machine
-                message = Dorveren.Cloud.Printing.UI.Properties.Resources.Error_CannotUploadPrinters;
+                message = String.Format(Dorveren.Cloud.Printing.UI.Properties.Resources.Error_CannotUploadPrinters, ex.Message);
                 messageIcon = MessageBoxIcon.Error;
             }
 

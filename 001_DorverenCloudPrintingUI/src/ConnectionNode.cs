@@ -568,6 +568,7 @@ namespace Dorveren.Cloud.Printing.UI
                 this.transferFolderConfigurations[name] = folderConfig;
 
                 AddChildNode(new DownloadFolderNode(folderConfig), name);
+                this.SnapIn.IsModified = true;
             }
             dialog.Dispose();
         }
@@ -592,6 +593,7 @@ namespace Dorveren.Cloud.Printing.UI
                 this.transferFolderConfigurations[name] = folderConfig;
 
                 AddChildNode(new UploadFolderNode(folderConfig), name);
+                this.SnapIn.IsModified = true;
             }
             dialog.Dispose();
         }
@@ -680,6 +682,12 @@ namespace Dorveren.Cloud.Printing.UI
                 }
             }
             this.Children.Insert(index, child);
+            if (child is TransferFolderNode)
+            {
+                // A folder node is named before it has a parent, so only now can its name show
+                // this connection's state.
+                ((TransferFolderNode)child).UpdateDisplayName();
+            }
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace Dorveren.Cloud.Printing.UI {
         }
 
         public PrintDestinationNode() : base(true) {
-            this.EnabledStandardVerbs = StandardVerbs.Properties;
+            this.EnabledStandardVerbs = StandardVerbs.Properties | StandardVerbs.Delete;
         }
 
         public PrintDestinationNode(XmlNode fileShareConfig) : this() {

@@ -248,7 +248,8 @@ namespace Dorveren.Cloud.Printing.UI {
 				}
 			} finally {
 				// Runs even if ReportProgress throws, since the checks catch only their own calls.
-				if (agent != null) { ((IDisposable)agent).Dispose(); }
+				// Closing a channel that a failed call has faulted throws; the results still count.
+				if (agent != null) { try { ((IDisposable)agent).Dispose(); } catch (Exception) { } }
 			}
 
 			return results;

@@ -156,7 +156,7 @@ public abstract class TransferFolderFormView : CloudPrintingFormView
     {
         if (!TestFoldersHelper.IsValidLocalPath(path))
         {
-            return Resources.Validation_invalid_local_path;
+            return string.Format(Resources.Validation_invalid_local_path, path);
         }
 
         return string.Empty;
@@ -166,7 +166,7 @@ public abstract class TransferFolderFormView : CloudPrintingFormView
     {
         if (!TestFoldersHelper.IsValidLnPath(path))
         {
-            return Resources.Validation_invalid_LN_path;
+            return string.Format(Resources.Validation_invalid_LN_path, path);
         }
 
         return string.Empty;

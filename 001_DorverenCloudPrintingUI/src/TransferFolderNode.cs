@@ -20,7 +20,7 @@ namespace Dorveren.Cloud.Printing.UI {
 
 			this.UpdateDisplayName();
 
-			base.EnabledStandardVerbs = StandardVerbs.Properties | StandardVerbs.Refresh;
+			base.EnabledStandardVerbs = StandardVerbs.Properties | StandardVerbs.Refresh | StandardVerbs.Rename | StandardVerbs.Delete;
 
 			this.AddActions();
 		}

@@ -13,8 +13,10 @@ using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Printing;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using System.Threading;
 using System.Web.Script.Serialization;
 using System.Xml;
@@ -48,7 +50,11 @@ namespace CloudPrintingService
         {
             XmlConfigurator.ConfigureAndWatch(new FileInfo(Path.Combine(folder, "log4net.config")));
             ServiceHost host = new ServiceHost(typeof(QueryService));
-            host.AddServiceEndpoint(typeof(IQueryService), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:8735/QueryService");
+            // Mono listens on every interface for "localhost", so the loopback address is given to listen on.
+            host.AddServiceEndpoint(typeof(IQueryService), new NetTcpBinding(SecurityMode.None), new Uri("net.tcp://localhost:8735/QueryService"), new Uri("net.tcp://" + IPAddress.Loopback + ":8735/QueryService"));
+            // Mono keeps .NET 3.5's limit of 10 sessions, so 10 clients left open (a failed call the
+            // snap-in does not close) would block every later one; .NET 4 allows 100 per processor.
+            host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 100 * Environment.ProcessorCount });
             host.Open();
             log.Info("Service started, listening on net.tcp://localhost:8735/QueryService");
             LogConfiguration();

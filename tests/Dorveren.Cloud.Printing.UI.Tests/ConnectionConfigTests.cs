@@ -85,7 +85,16 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             {
                 foreach (string name in new[] { "keep", "gone" })
                 {
-                    host.SnapIn.Console.Answer = d => { ((AddConnectionDialog)d).ConnectionIDTextBox.Text = name; return DialogResult.OK; };
+                    host.SnapIn.Console.Answer = d =>
+                    {
+                        var dialog = d as AddConnectionDialog;
+                        if (dialog == null)
+                        {
+                            return DialogResult.Cancel; // the save prompt: keep the edits
+                        }
+                        dialog.ConnectionIDTextBox.Text = name;
+                        return DialogResult.OK;
+                    };
                     host.RunAction(root, "AddConnection");
                 }
                 var conns = root.Children.OfType<ConnectionNode>().Where(c => c.Name == "keep" || c.Name == "gone").ToList();

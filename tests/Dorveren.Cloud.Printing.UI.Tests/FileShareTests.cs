@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -9,24 +10,30 @@ namespace Dorveren.Cloud.Printing.UI.Tests
 {
     public class FileShareTests
     {
-        static readonly string Share = Path.GetTempPath().TrimEnd('/');
-
         /// <summary>
-        /// Runs the test with a connection holding one file share, expanded in the console's tree.
+        /// Runs the test with a connection holding one file share (a new folder), expanded in the
+        /// console's tree; afterwards the views are hidden and shut down.
         /// </summary>
-        static void WithShare(string attributes, System.Action<SnapInHost, ConnectionNode, FileShareNode> test)
+        static void WithShare(string attributes, Action<SnapInHost, ConnectionNode, FileShareNode> test)
         {
+            string share = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(share);
             var host = new SnapInHost(typeof(CloudPrintingSnapIn));
+            // the save prompt on leaving an edited view keeps the edits
+            host.SnapIn.Console.Answer = d => DialogResult.Cancel;
             try
             {
-                var conn = ConnectionConfigTests.Load("<connection name='c'><fileShare path='" + Share + "' " + attributes + "/></connection>");
+                var conn = ConnectionConfigTests.Load("<connection name='c'><fileShare path='" + share + "' " + attributes + "/></connection>");
                 host.SnapIn.RootNode.Children.Add(conn);
                 host.Expand(conn);
                 test(host, conn, (FileShareNode)conn.Children.Single());
             }
             finally
             {
+                host.Select(null);
+                host.SnapIn.RootNode.Children.Clear();
                 ((CloudPrintingRootNode)host.SnapIn.RootNode).Dispose();
+                Directory.Delete(share);
             }
         }
 
@@ -87,7 +94,7 @@ namespace Dorveren.Cloud.Printing.UI.Tests
                 var dialog = new AddFileShareDialog(conn);
                 var ok = (Button)dialog.AcceptButton;
                 Assert.False(ok.Enabled);
-                foreach (var c in new[] { new { text = Share + "/new", ok = true }, new { text = Share, ok = false },
+                foreach (var c in new[] { new { text = share.FileShareName + "/new", ok = true }, new { text = share.FileShareName, ok = false },
                     new { text = "rel/x", ok = false }, new { text = "/", ok = false }, new { text = @"\\srv\share", ok = true } })
                 {
                     dialog.uncPathText.Text = c.text;

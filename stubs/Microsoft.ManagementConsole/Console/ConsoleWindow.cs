@@ -26,6 +26,9 @@ namespace Microsoft.ManagementConsole.Host
         public static void Main(string[] args)
         {
             Application.EnableVisualStyles();
+            // As in MMC, an error thrown by the snap-in is shown and the console goes on.
+            Application.ThreadException += (s, e) => MessageBox.Show(e.Exception.Message, "Snap-in error",
+                MessageBoxButtons.OK, MessageBoxIcon.Error);
             Type snapInType = SnapInSettingsAttribute.Find(Assembly.LoadFrom(args[0]));
             Application.Run(new ConsoleWindow(new SnapInHost(snapInType)));
         }
@@ -188,8 +191,13 @@ namespace Microsoft.ManagementConsole.Host
             this.BeginInvoke((MethodInvoker)(() => e.Node.Text = ((ScopeNode)e.Node.Tag).DisplayName));
         }
 
+        /// <summary>
+        /// MMC's frame is no Windows Forms form: a view's field that fails validation does not
+        /// keep it open.
+        /// </summary>
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
+            e.Cancel = false;
             base.OnFormClosing(e);
             this.host.Close();
         }
