@@ -195,12 +195,27 @@ namespace Dorveren.Cloud.Printing.UI
 		}
 
 		/// <summary>
+		/// Set during the view's ValidateChildren call. Mono also validates on every focus change,
+		/// whatever AutoValidate says, and a cancel there would keep the focus in an invalid box.
+		/// </summary>
+		private bool validatingChildren;
+
+		/// <inheritdoc />
+		public override bool ValidateChildren()
+		{
+			this.validatingChildren = true;
+			bool valid = base.ValidateChildren();
+			this.validatingChildren = false;
+			return valid;
+		}
+
+		/// <summary>
 		/// A null or empty message means valid. Any error disables the enabled check box until
 		/// ResetError finds all three boxes clear.
 		/// </summary>
 		private void SetErrorAndCancelEvent(string message, Control control, System.ComponentModel.CancelEventArgs args)
 		{
-			if (!string.IsNullOrEmpty(message))
+			if (this.validatingChildren && !string.IsNullOrEmpty(message))
 			{
 				this.errorProvider.SetError(control, message);
 				this.errorProvider.SetIconAlignment(control, ErrorIconAlignment.MiddleLeft);
@@ -211,6 +226,10 @@ namespace Dorveren.Cloud.Printing.UI
 
 		private void ResetError(Control control)
 		{
+			if (!this.validatingChildren)
+			{
+				return;
+			}
 			// Clearing this box's error is not enough; enabledCheckBox comes back only if no other
 			// box still holds one.
 			this.errorProvider.SetError(control, string.Empty);

@@ -359,8 +359,9 @@ namespace Dorveren.Cloud.Printing.UI
                 {
                     watcher.Path = share.UNCPath;
                     // If the share path is unreachable, setting Path throws and the watcher is
-                    // switched off instead of failing the view.
-                    watcher.NotifyFilter = NotifyFilters.LastAccess | NotifyFilters.LastWrite | NotifyFilters.FileName;
+                    // switched off instead of failing the view. No LastAccess: counting the failures
+                    // reads the folder, which would raise the next event without end.
+                    watcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName;
                     watcher.EnableRaisingEvents = true;
                 }
                 catch

@@ -118,12 +118,25 @@ namespace Dorveren.Cloud.Printing.UI {
 		}
 
 		/// <summary>
+		/// Set during the view's ValidateChildren call. Mono also validates on every focus change,
+		/// whatever AutoValidate says, and a cancel there would keep the focus in an invalid box.
+		/// </summary>
+		private bool validatingChildren;
+
+		public override bool ValidateChildren() {
+			this.validatingChildren = true;
+			bool valid = base.ValidateChildren();
+			this.validatingChildren = false;
+			return valid;
+		}
+
+		/// <summary>
 		/// An error cancels validation and locks the Enabled checkbox until ResetError finds all
 		/// three boxes clear. An empty message leaves the state unchanged.
 		/// </summary>
 		private void SetErrorAndCancelEvent(String message, Control control,
 				System.ComponentModel.CancelEventArgs args) {
-			if (!string.IsNullOrEmpty(message)) {
+			if (this.validatingChildren && !string.IsNullOrEmpty(message)) {
 				errorProvider.SetError(control, message);
 				errorProvider.SetIconAlignment(control, ErrorIconAlignment.MiddleLeft);
 				args.Cancel = true;
@@ -132,6 +145,7 @@ namespace Dorveren.Cloud.Printing.UI {
 		}
 
 		private void ResetError(Control control) {
+			if (!this.validatingChildren) { return; }
 			errorProvider.SetError(control, string.Empty);
 			// if there still exist errors then the "Enabled" cannot be reset yet
 			Control[] controls = { sourceTextBox, targetTextBox, archiveTextBox };

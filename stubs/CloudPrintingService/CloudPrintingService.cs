@@ -52,9 +52,10 @@ namespace CloudPrintingService
             ServiceHost host = new ServiceHost(typeof(QueryService));
             // Mono listens on every interface for "localhost", so the loopback address is given to listen on.
             host.AddServiceEndpoint(typeof(IQueryService), new NetTcpBinding(SecurityMode.None), new Uri("net.tcp://localhost:8735/QueryService"), new Uri("net.tcp://" + IPAddress.Loopback + ":8735/QueryService"));
-            // Mono keeps .NET 3.5's limit of 10 sessions, so 10 clients left open (a failed call the
-            // snap-in does not close) would block every later one; .NET 4 allows 100 per processor.
-            host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 100 * Environment.ProcessorCount });
+            // Mono accepts no more sessions than its limits of calls and sessions, .NET 3.5's 16 and
+            // 10, so clients left open (a failed call the snap-in does not close) would soon block
+            // every later one; .NET 4 allows 100 sessions per processor.
+            host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 100 * Environment.ProcessorCount, MaxConcurrentCalls = 100 * Environment.ProcessorCount });
             host.Open();
             log.Info("Service started, listening on net.tcp://localhost:8735/QueryService");
             LogConfiguration();

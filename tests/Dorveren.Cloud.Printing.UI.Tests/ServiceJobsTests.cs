@@ -81,6 +81,8 @@ namespace Dorveren.Cloud.Printing.UI.Tests
         public void Dispose()
         {
             Root.StopService();
+            Host.Select(null);
+            Root.Children.Clear();
             Root.Dispose();
             File.Delete(Path.Combine(Dir, "CloudPrintingConfig.xml"));
             Directory.Delete(Temp, true);
@@ -158,21 +160,22 @@ namespace Dorveren.Cloud.Printing.UI.Tests
         {
             var view = Show<StatusFormView>(f.Root);
             var c = (StatusFormControl)view.Control;
+            // the state is read every second, the buttons follow it
+            Action<string, bool> expect = (state, running) =>
+            {
+                Until(() => c.serviceStatusTextBox.Text == state);
+                Assert.Equal(new object[] { state, !running, running, running },
+                    new object[] { c.serviceStatusTextBox.Text, c.startButton.Enabled, c.stopButton.Enabled, c.reloadButton.Enabled });
+            };
             view.StopService();
-            Until(() => c.serviceStatusTextBox.Text == "Stopped" && c.startButton.Enabled && !c.stopButton.Enabled && !c.reloadButton.Enabled);
-            Assert.Equal("Stopped", c.serviceStatusTextBox.Text);
-            Assert.True(c.startButton.Enabled && !c.stopButton.Enabled && !c.reloadButton.Enabled);
-
+            expect("Stopped", false);
             view.StartService();
-            Until(() => c.serviceStatusTextBox.Text == "Running" && !c.startButton.Enabled && c.stopButton.Enabled && c.reloadButton.Enabled);
-            Assert.Equal("Running", c.serviceStatusTextBox.Text);
-            Assert.True(!c.startButton.Enabled && c.stopButton.Enabled && c.reloadButton.Enabled);
-
+            expect("Running", true);
             f.WaitForService();
             view.ReloadService();
-            string log = Path.Combine(ServiceFixture.Dir, "CloudPrintingService.log");
-            Until(() => Regex.IsMatch(File.ReadAllText(log), @"Command 128\s+Reading configuration file .*\s+Connection ln: LN " + f.Url));
-            Assert.Matches(@"Command 128\s+Reading configuration file .*\s+Connection ln: LN " + f.Url, File.ReadAllText(log));
+            string log = Path.Combine(ServiceFixture.Dir, "CloudPrintingService.log"), reloaded = @"Command 128\s+Reading configuration file .*\s+Connection ln: LN " + f.Url;
+            Until(() => Regex.IsMatch(File.ReadAllText(log), reloaded));
+            Assert.Matches(reloaded, File.ReadAllText(log));
         }
 
         [Fact]
@@ -285,8 +288,9 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             Assert.False(Printer("Labels").IsEnabled);
             c.enabledCheckBox.Checked = true;
             Assert.True(Printer("Labels").IsEnabled);
-            // a queue the spooler does not list
-            Assert.Equal(Resources.PrintQueueStatus_Unknown, Printer("Gone").PrintDestinationStatus);
+            var gone = Printer("Gone");
+            Assert.True(f.Host.Delete(gone));
+            Assert.DoesNotContain(gone, f.Conn.Children);
         }
 
         [Fact]
