@@ -51,11 +51,7 @@ namespace CloudPrintingService
             XmlConfigurator.ConfigureAndWatch(new FileInfo(Path.Combine(folder, "log4net.config")));
             ServiceHost host = new ServiceHost(typeof(QueryService));
             // Mono listens on every interface for "localhost", so the loopback address is given to listen on.
-            // Mono's listener can miss a client that connects just as it starts waiting for one, and
-            // then waits out the receive timeout (10 minutes by default) before it looks again; a
-            // short one keeps that wait short. A session idle as long is closed (the snap-in's
-            // calls follow one another at once).
-            host.AddServiceEndpoint(typeof(IQueryService), new NetTcpBinding(SecurityMode.None) { ReceiveTimeout = TimeSpan.FromSeconds(2) }, new Uri("net.tcp://localhost:8735/QueryService"), new Uri("net.tcp://" + IPAddress.Loopback + ":8735/QueryService"));
+            host.AddServiceEndpoint(typeof(IQueryService), new NetTcpBinding(SecurityMode.None), new Uri("net.tcp://localhost:8735/QueryService"), new Uri("net.tcp://" + IPAddress.Loopback + ":8735/QueryService"));
             // Mono accepts no more sessions than its limits of calls and sessions, .NET 3.5's 16 and
             // 10, so clients left open (a failed call the snap-in does not close) would soon block
             // every later one; .NET 4 allows 100 sessions per processor.

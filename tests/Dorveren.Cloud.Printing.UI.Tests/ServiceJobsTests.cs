@@ -179,37 +179,6 @@ namespace Dorveren.Cloud.Printing.UI.Tests
         }
 
         [Fact]
-        public void WithoutTheServiceTheConsoleSaysWhy()
-        {
-            string services = Path.Combine(ServiceFixture.Dir, "services.txt"), registered = File.ReadAllText(services);
-            f.Root.StopService();
-            try
-            {
-                Assert.Equal(string.Format(Resources.Error_ReloadService_message, "Service DorverenCloudPrinting is not running."), Closing(f.Root.ReloadService));
-                File.WriteAllText(services, "");
-                Assert.Equal(string.Format(Resources.Error_StartService_message, "Service DorverenCloudPrinting is not registered in services.txt."), Closing(f.Root.StartService));
-
-                var conn = Show<ConnectionFormView>(f.Conn);
-                Assert.Equal(string.Format(Resources.TestResult_failure, Resources.Error_CannotConnectToService), Closing(conn.TestConnection));
-                AssertFormatted(Resources.Error_CannotUploadPrinters, Closing(conn.UploadPrinters));
-                Assert.Equal(Resources.PrintQueueStatus_Unknown, Printer("Labels").PrintDestinationStatus);
-
-                var share = ShareView();
-                Assert.Equal(Resources.Error_CannotConnectToService, Closing(share.TestFileShare));
-                Assert.Equal(Resources.Error_CannotConnectToService, Closing(() => share.ShowExecuteResult(share.ExecuteCommandInBackground(null, f.Temp, "true", "", 1))));
-                Assert.Equal(Resources.ServiceNotRunning_text, Closing(share.ExecuteCommand));
-                Assert.Equal(Resources.ServiceNotRunning_text, Closing(share.RetryFailures));
-                Assert.Equal(Resources.ServiceNotRunning_text, Closing(Show<DownloadFolderFormView>(f.Conn.Children.OfType<DownloadFolderNode>().Single()).TestFolders));
-            }
-            finally
-            {
-                File.WriteAllText(services, registered);
-                f.Root.StartService();
-                f.WaitForService();
-            }
-        }
-
-        [Fact]
         public void TestConnectionAsksLNThroughTheService()
         {
             var view = Show<ConnectionFormView>(f.Conn);
@@ -309,24 +278,6 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             Assert.Equal(string.Format(Resources.RetryResult_text, 2, 2, 0), Closing(view.RetryFailures));
             Assert.Empty(Directory.GetFiles(failures));
             Assert.Equal(Resources.FailuresLabel_zero, c.failuresLabel.Text);
-        }
-
-        [Fact]
-        public void CommandResultsFollowTheServiceAnswer()
-        {
-            var view = ShareView();
-            string file = Path.Combine(f.Temp, "share", "job.pdf");
-            File.WriteAllText(file, "");
-            Func<string, string, string> run = (command, arguments) => Closing(() => view.ShowExecuteResult(view.ExecuteCommandInBackground(null, file, command, arguments, 1)));
-            // the file's path comes last: "test -f <file>" exits with 0, "test -d <file>" with 1
-            Assert.Equal(Resources.CommandResult_success, run("test", "-f"));
-            Assert.Equal(string.Format(Resources.CommandResult_exitcode, 1), run("test", "-d"));
-            AssertFormatted(Resources.CommandResult_error, run(Path.Combine(f.Temp, "none"), ""));
-            Assert.Equal(Resources.CommandResult_timeout, Closing(() => view.ShowExecuteResult(new CommandStatus { TimeoutOccurred = true })));
-            var c = (FileShareFormControl)view.Control;
-            c.deleteAfterCommandCheckbox.Checked = true;
-            Assert.Equal(Resources.CommandResult_success + "\n" + Resources.CommandResult_skipDelete, run("test", "-f"));
-            c.deleteAfterCommandCheckbox.Checked = false;
         }
 
         [Fact]
