@@ -15,7 +15,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Printing;
+using System.Reflection;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.Threading;
 using System.Web.Script.Serialization;
@@ -40,6 +42,16 @@ namespace CloudPrintingService
         public string Path { get; set; }
     }
 
+    /// <summary>
+    /// List of sessions that keeps none, for Mono's listener (see Main).
+    /// </summary>
+    public class NoSessions : SynchronizedCollection<IDuplexSessionChannel>
+    {
+        protected override void InsertItem(int index, IDuplexSessionChannel item)
+        {
+        }
+    }
+
     [ServiceBehavior(IncludeExceptionDetailInFaults = true)]
     public class QueryService : IQueryService
     {
@@ -51,12 +63,23 @@ namespace CloudPrintingService
             XmlConfigurator.ConfigureAndWatch(new FileInfo(Path.Combine(folder, "log4net.config")));
             ServiceHost host = new ServiceHost(typeof(QueryService));
             // Mono listens on every interface for "localhost", so the loopback address is given to listen on.
-            host.AddServiceEndpoint(typeof(IQueryService), new NetTcpBinding(SecurityMode.None), new Uri("net.tcp://localhost:8735/QueryService"), new Uri("net.tcp://" + IPAddress.Loopback + ":8735/QueryService"));
+            // Mono's listener can miss a client that connects just as it starts waiting for one, and
+            // then waits out the receive timeout (10 minutes by default) before it looks again; a
+            // short one keeps that wait short. A session idle as long is closed (the snap-in's
+            // calls follow one another at once).
+            host.AddServiceEndpoint(typeof(IQueryService), new NetTcpBinding(SecurityMode.None) { ReceiveTimeout = TimeSpan.FromSeconds(2) }, new Uri("net.tcp://localhost:8735/QueryService"), new Uri("net.tcp://" + IPAddress.Loopback + ":8735/QueryService"));
             // Mono accepts no more sessions than its limits of calls and sessions, .NET 3.5's 16 and
             // 10, so clients left open (a failed call the snap-in does not close) would soon block
             // every later one; .NET 4 allows 100 sessions per processor.
             host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 100 * Environment.ProcessorCount, MaxConcurrentCalls = 100 * Environment.ProcessorCount });
             host.Open();
+            // Mono's net.tcp listener walks its list of open sessions, unlocked, for each new client,
+            // and drops the client when a session closes meanwhile; the client then waits for an
+            // answer that never comes. The list serves nothing else here (idle sessions end with the
+            // receive timeout), so it is kept empty.
+            object listener = host.ChannelDispatchers[0].Listener;
+            listener = listener.GetType().GetField("inner_listener", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(listener);
+            listener.GetType().GetField("accepted_channels", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(listener, new NoSessions());
             log.Info("Service started, listening on net.tcp://localhost:8735/QueryService");
             LogConfiguration();
             // Lines already in the file were sent to an earlier run.
