@@ -115,7 +115,6 @@ namespace Dorveren.Cloud.Printing.UI.Tests
         internal static string Closing(System.Action action, Func<Form, string> read = null)
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            Thread.Sleep(300);
             read = read ?? (form => (string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
             string text = null;
             using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
@@ -269,7 +268,6 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             try
             {
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                Thread.Sleep(300);
                 f.Host.RunAction(f.Conn, "AddPrinter");
             }
             finally
@@ -290,6 +288,8 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             Assert.False(Printer("Labels").IsEnabled);
             c.enabledCheckBox.Checked = true;
             Assert.True(Printer("Labels").IsEnabled);
+            // a queue the spooler does not list
+            Assert.Equal(Resources.PrintQueueStatus_Unknown, Printer("Gone").PrintDestinationStatus);
             var gone = Printer("Gone");
             Assert.True(f.Host.Delete(gone));
             Assert.DoesNotContain(gone, f.Conn.Children);
