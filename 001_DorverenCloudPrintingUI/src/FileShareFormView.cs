@@ -324,7 +324,7 @@ namespace Dorveren.Cloud.Printing.UI
             }
             else if (status.IsOK)
             {
-                message = Resources.CommandResult_success;
+                message = string.Format(Resources.CommandResult_success, string.Format(Resources.CommandResult_exitcode, status.ExitCode), status.ConsoleOutput);
                 if (control.deleteAfterCommandCheckbox.Checked)
                 {
                     // A single manual run does not delete the file, so the user is told that the

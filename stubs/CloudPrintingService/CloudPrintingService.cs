@@ -288,12 +288,14 @@ namespace CloudPrintingService
                 CommandStatus status = new CommandStatus();
                 try
                 {
-                    using (Process process = Process.Start(new ProcessStartInfo(command, (arguments + " \"" + fileName + "\"").Trim()) { UseShellExecute = false }))
+                    using (Process process = Process.Start(new ProcessStartInfo(command, (arguments + " \"" + fileName + "\"").Trim()) { UseShellExecute = false, RedirectStandardOutput = true }))
                     {
+                        var output = process.StandardOutput.ReadToEndAsync();
                         if (process.WaitForExit(timeout > 0 ? timeout * 60000 : -1))
                         {
                             status.FinishedNormally = true;
                             status.ExitCode = process.ExitCode;
+                            status.ConsoleOutput = output.Result.TrimEnd('\r', '\n');
                         }
                         else
                         {

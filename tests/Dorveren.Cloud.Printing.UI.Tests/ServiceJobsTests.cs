@@ -320,14 +320,15 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             string file = Path.Combine(f.Temp, "share", "job.pdf");
             File.WriteAllText(file, "");
             Func<string, string, string> run = (command, arguments) => Closing(() => view.ShowExecuteResult(view.ExecuteCommandInBackground(null, file, command, arguments, 1)));
-            // the file's path comes last: "test -f <file>" exits with 0, "test -d <file>" with 1
-            Assert.Equal(Resources.CommandResult_success, run("test", "-f"));
+            // the file's path comes last: "echo hi <file>" prints it and exits with 0, "test -d <file>" exits with 1
+            string success = string.Format(Resources.CommandResult_success, string.Format(Resources.CommandResult_exitcode, 0), "hi " + file);
+            Assert.Equal(success, run("echo", "hi"));
             Assert.Equal(string.Format(Resources.CommandResult_exitcode, 1), run("test", "-d"));
             AssertFormatted(Resources.CommandResult_error, run(Path.Combine(f.Temp, "none"), ""));
             Assert.Equal(Resources.CommandResult_timeout, Closing(() => view.ShowExecuteResult(new CommandStatus { TimeoutOccurred = true })));
             var c = (FileShareFormControl)view.Control;
             c.deleteAfterCommandCheckbox.Checked = true;
-            Assert.Equal(Resources.CommandResult_success + "\n" + Resources.CommandResult_skipDelete, run("test", "-f"));
+            Assert.Equal(success + "\n" + Resources.CommandResult_skipDelete, run("echo", "hi"));
             c.deleteAfterCommandCheckbox.Checked = false;
         }
 

@@ -24,6 +24,9 @@ namespace Dorveren.Cloud.Printing
         [DataMember]
         public string ErrorMessage { get; set; }
 
+        [DataMember]
+        public string ConsoleOutput { get; set; }
+
         /// <summary>
         /// The command finished by itself with exit code 0.
         /// </summary>
