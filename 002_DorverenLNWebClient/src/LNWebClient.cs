@@ -73,6 +73,11 @@ namespace Dorveren.LN.WebClient
                     Credentials = new NetworkCredential(User, Password)
                 };
 
+                // A client left by a failed connect is disposed before it is replaced.
+                if (m_httpClient != null)
+                {
+                    m_httpClient.Dispose();
+                }
                 m_httpClient = new HttpClient(httpClientHandler);
                 m_httpClient.DefaultRequestHeaders.Add("user-agent", "LNWebClient ("+m_applicationName+")");
                 m_httpClient.BaseAddress = m_baseURL;
@@ -198,6 +203,12 @@ namespace Dorveren.LN.WebClient
             if (Connected)
             {
                 await this.DisconnectAsync();
+            }
+            else if (m_httpClient != null)
+            {
+                // Left by a failed connect
+                m_httpClient.Dispose();
+                m_httpClient = null;
             }
             Logger.Info("Dispose - Leave");
         }
@@ -412,7 +423,7 @@ namespace Dorveren.LN.WebClient
             {
                 throw new System.InvalidOperationException("Not connected");
             }
-            String query = "?method=file_download&filename=" + filename;
+            String query = "?method=file_download&filename=" + Uri.EscapeDataString(filename);
 
             // ResponseHeadersRead returns as soon as the headers arrive, so the file body is
             // streamed rather than buffered in memory first.
@@ -485,10 +496,10 @@ namespace Dorveren.LN.WebClient
             sb.Append("?method=connect");
             if (!String.IsNullOrEmpty(Tenant))
             {
-                sb.Append("&tenant=").Append(Tenant);
+                sb.Append("&tenant=").Append(Uri.EscapeDataString(Tenant));
             }
-            // Environment and Command are URL-escaped, so spaces and '&' in them cannot split the
-            // query.
+            // Tenant, Environment and Command are URL-escaped, so spaces and '&' in them cannot split
+            // the query.
             sb.Append("&environment=").Append(Uri.EscapeDataString(Environment));
             if (Company != -1)
             {

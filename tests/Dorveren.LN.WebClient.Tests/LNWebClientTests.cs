@@ -176,6 +176,20 @@ namespace Dorveren.LN.WebClient.Tests
             DLLCall list = new DLLCall { DllName = "folders", Function = "list_folders", ReturnValue = new DLLType { DataType = DataType.STRING, ContainerType = ContainerType.ELEMENTS }, Parameters = new[] { Param(ParameterScope.IN, "dll") } };
             await dll.ExecuteDLLAsync(list);
             Assert.Equal(new[] { "new" }, list.ReturnValue.Elements);
+
+            // an empty output element is an empty value and still takes its parameter
+            DLLCall empty = new DLLCall { DllName = "folders", Function = "f", Parameters = new[] { Param(ParameterScope.OUT), Param(ParameterScope.OUT) } };
+            await new DLLWebClient(new Reply("<reply><result><a/><b>2</b></result></reply>")).ExecuteDLLAsync(empty);
+            Assert.Equal(new[] { "", "2" }, empty.Parameters.Select(p => p.Value));
+        }
+
+        private class Reply : IDLLProvider
+        {
+            private readonly string xml;
+
+            public Reply(string xml) { this.xml = xml; }
+
+            public Task<Stream> ExecuteDLLAsync(Stream requestStream) { return Task.FromResult<Stream>(new MemoryStream(Encoding.UTF8.GetBytes(xml))); }
         }
 
         [Fact]
@@ -195,6 +209,11 @@ namespace Dorveren.LN.WebClient.Tests
             await client.DownloadFromServerAsync(name, download);
             Assert.Equal("file body", Encoding.UTF8.GetString(download.ToArray()));
             await Assert.ThrowsAsync<ServerException>(() => client.DownloadFromServerAsync("missing", new MemoryStream()));
+            // a name with a space, a hash sign and an ampersand reaches the server whole
+            File.WriteAllText(Path.Combine(server.Root, "report #1 & more.txt"), "named body");
+            download = new MemoryStream();
+            await client.DownloadFromServerAsync("report #1 & more.txt", download);
+            Assert.Equal("named body", Encoding.UTF8.GetString(download.ToArray()));
         }
 
         [Fact]

@@ -165,6 +165,13 @@ namespace Dorveren.LN.WebClient.Dll
                                 }
                             }
                         }
+                        else if (reader.IsStartElement() && reader.Name != dllcall.Function && parameterIndex >= 0)
+                        {
+                            // An empty element is an empty value and still takes the next output
+                            // parameter.
+                            dllcall.Parameters[parameterIndex].ReadXml(reader);
+                            parameterIndex = NextOutputParameter(dllcall.Parameters, parameterIndex);
+                        }
                         else
                         {
                             reader.Read();
