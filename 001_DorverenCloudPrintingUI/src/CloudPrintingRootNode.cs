@@ -222,11 +222,23 @@ namespace Dorveren.Cloud.Printing.UI
 
             // Remember the list of existing connection nodes (which may have forms open already)
             Dictionary<string, ConnectionNode> connections = new Dictionary<string, ConnectionNode>();
+            List<ConnectionNode> duplicates = new List<ConnectionNode>();
             foreach (ScopeNode c in Children)
             {
                 ConnectionNode connection = c as ConnectionNode;
-                // A duplicate connection name among the children would throw here.
-                connections.Add(connection.Name, connection);
+                // A second connection of the same name is removed; the file decides which exist.
+                if (connections.ContainsKey(connection.Name))
+                {
+                    duplicates.Add(connection);
+                }
+                else
+                {
+                    connections.Add(connection.Name, connection);
+                }
+            }
+            foreach (ConnectionNode duplicate in duplicates)
+            {
+                Children.Remove(duplicate);
             }
             // Load connections into nodes
             foreach (XmlNode node in configDoc.DocumentElement.ChildNodes)
@@ -257,8 +269,12 @@ namespace Dorveren.Cloud.Printing.UI
             }
             connections.Clear();
 
-            // Tell the Snap-In that it has been saved
-            SnapIn.IsModified = false;
+            // Tell the Snap-In that it has been saved; while the node is being constructed it has
+            // no snap-in yet.
+            if (SnapIn != null)
+            {
+                SnapIn.IsModified = false;
+            }
         }
 
         /// <summary>
@@ -301,8 +317,22 @@ namespace Dorveren.Cloud.Printing.UI
             catch (Exception e)
             {
                 Trace.TraceError("Settings could not be written to configuration file: {0}", e.Message);
+                ShowSaveError(e.Message);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Tells the user that settings could not be written, with the reason.
+        /// </summary>
+        private void ShowSaveError(string reason)
+        {
+            MessageBoxParameters parameters = new MessageBoxParameters();
+            parameters.Buttons = MessageBoxButtons.OK;
+            parameters.Caption = Resources.Error_SaveSettings_title;
+            parameters.Icon = MessageBoxIcon.Error;
+            parameters.Text = String.Format(Resources.Error_SaveSettings_message, reason);
+            SnapIn.Console.ShowDialog(parameters);
         }
 
         private void rewriteConfigDocument()
@@ -427,7 +457,14 @@ namespace Dorveren.Cloud.Printing.UI
             ConfigureLoggingDialog dialog = new ConfigureLoggingDialog(logConfig);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                logConfig.Save();
+                try
+                {
+                    logConfig.Save();
+                }
+                catch (Exception e)
+                {
+                    ShowSaveError(e.Message);
+                }
             }
             else
             {

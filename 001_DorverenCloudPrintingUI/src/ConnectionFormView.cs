@@ -226,6 +226,10 @@ namespace Dorveren.Cloud.Printing.UI
             }
             catch
             {
+                if (client != null)
+                {
+                    client.AbortChannel();
+                }
                 // This will occur, if the user has not selected a valid connection to 
                 // the remote Cloud Printing machine
                 testResult = Dorveren.Cloud.Printing.UI.Properties.Resources.Error_CannotConnectToService;
@@ -251,10 +255,11 @@ namespace Dorveren.Cloud.Printing.UI
 
             String message = null;
             MessageBoxIcon messageIcon = MessageBoxIcon.Information;
+            QueryClient client = null;
 
             try
             {
-                QueryClient client = new QueryClient();
+                client = new QueryClient();
                 LNConnectionData connData = GetConnectionData();
                 // The service writes its result text into message, which is shown as is.
                 client.UploadPrinters(connData, ref message);
@@ -263,6 +268,10 @@ namespace Dorveren.Cloud.Printing.UI
             }
             catch (Exception ex)
             {
+                if (client != null)
+                {
+                    client.AbortChannel();
+                }
                 // This will occur, if the user has not selected a valid connection to 
                 // the remote Cloud Printing machine
                 message = String.Format(Dorveren.Cloud.Printing.UI.Properties.Resources.Error_CannotUploadPrinters, ex.Message);
@@ -314,6 +323,11 @@ namespace Dorveren.Cloud.Printing.UI
                     this.IonapiFile = fileName;
                     this.IonapiJson = fileContents;
                     UpdateUI();
+                }
+                else
+                {
+                    // The failed parse cleared the fields parsed from the stored JSON
+                    ParseIonapiJson(IonapiJson);
                 }
             }
             catch (Exception)

@@ -697,17 +697,22 @@ namespace Dorveren.Cloud.Printing.UI
         internal List<string> GetAvailablePrinters()
         {
             List<string> printers = new List<string>();
+            QueryClient queryClient = null;
             try
             {
-                QueryClient queryClient = new QueryClient();
+                queryClient = new QueryClient();
                 LNConnectionData connectionData = this.GetLnConnectionData();
                 printers.AddRange(queryClient.GetAvailablePrinters(connectionData));
                 // Close is reached only on success. Any exception, from connecting or from the
-                // query, yields an empty list instead of an error.
+                // query, aborts the client and yields an empty list instead of an error.
                 queryClient.Close();
             }
             catch
             {
+                if (queryClient != null)
+                {
+                    queryClient.AbortChannel();
+                }
                 // Something went wrong; fall through and return an empty list of available printers
             }
             return printers;

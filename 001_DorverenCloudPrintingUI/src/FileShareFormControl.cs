@@ -122,8 +122,11 @@ namespace Dorveren.Cloud.Printing.UI {
 
         private void browseButton_Click(object sender, EventArgs e) {
             if (!string.IsNullOrEmpty(this.commandTextBox.Text)) {
-                FileInfo cmdInfo = new FileInfo(this.commandTextBox.Text);
-                this.openFileDialog.InitialDirectory = cmdInfo.Directory.FullName;
+                // A quoted command is a path in quotes; a root folder has no folder above it.
+                FileInfo cmdInfo = new FileInfo(this.commandTextBox.Text.Trim('"'));
+                if (cmdInfo.Directory != null) {
+                    this.openFileDialog.InitialDirectory = cmdInfo.Directory.FullName;
+                }
             }
 
             this.openFileDialog.Title = Properties.Resources.OpenProgramDialog_title;

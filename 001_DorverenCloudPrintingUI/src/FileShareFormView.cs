@@ -207,6 +207,7 @@ namespace Dorveren.Cloud.Printing.UI
             catch (Exception e)
             {
                 Trace.TraceError("Exception occurred during Retry action: {0}", e.Message);
+                client.AbortChannel();
             }
             // Cleared on every path so the retry button can be enabled again by the next refresh.
             retryInProgress = false;

@@ -152,7 +152,8 @@ namespace Dorveren.Cloud.Printing.UI
                 // The trailing backslash makes MakeRelativeUri treat configFolder as a folder;
                 // without it the last folder name would be dropped from the relative path.
                 Uri configFolderUri = new Uri(configFolder + @"\");
-                string relativePath = configFolderUri.MakeRelativeUri(logFileUri).ToString();
+                // The relative URI is escaped ("my%20logs/a.log"), the file name is not.
+                string relativePath = Uri.UnescapeDataString(configFolderUri.MakeRelativeUri(logFileUri).ToString());
                 // The relative form is kept only when it is shorter. A file in "C:\Svc\logs\a.log"
                 // with configFolder "C:\Svc" gives "logs/a.log", while a path on another drive
                 // stays absolute.
@@ -210,19 +211,21 @@ namespace Dorveren.Cloud.Printing.UI
         /// <summary>
         /// Writes the configuration to the configuration file.
         /// </summary>
+        /// <exception cref="Exception">The file could not be written.</exception>
         public void Save()
         {
             XmlWriter writer = null;
             try
             {
-                // The whole document is written back as UTF-8. Failures are only traced, so the
-                // caller cannot tell that the save failed.
+                // The whole document is written back as UTF-8. A failure is traced and handed on
+                // to the caller.
                 writer = new XmlTextWriter(configFile, Encoding.UTF8);
                 configDoc.WriteTo(writer);
             }
             catch (Exception e)
             {
                 Trace.TraceError("Failed to save log configuration: {0}", e.Message);
+                throw;
             }
             finally
             {

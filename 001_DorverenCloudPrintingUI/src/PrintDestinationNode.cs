@@ -97,11 +97,11 @@ namespace Dorveren.Cloud.Printing.UI {
 
         /// <summary>
         /// The node shows as enabled only when both it and its parent are enabled. The parent must
-        /// be a ConnectionNode.
+        /// be a ConnectionNode; a node without a parent yet shows as disabled.
         /// </summary>
         public void UpdateDisplayName() {
             ConnectionNode parentNode = (ConnectionNode)this.Parent;
-            bool parentEnabled = parentNode.IsEnabled;
+            bool parentEnabled = parentNode != null && parentNode.IsEnabled;
             this.DisplayName = NodeUtils.GetDisplayName(this.PrintDestinationName, this.IsEnabled && parentEnabled);
         }
 

@@ -27,9 +27,10 @@ namespace Dorveren.Cloud.Printing.UI
         {
             get
             {
+                QueryClient client = null;
                 try
                 {
-                    var client = new QueryClient();
+                    client = new QueryClient();
                     var queueStatus = client.GetPrinterStatus(PrintDestination.UNCPath);
                     client.Close();
                     if (queueStatus == PrintQueueStatus.None)
@@ -38,7 +39,13 @@ namespace Dorveren.Cloud.Printing.UI
                     }
                     return queueStatus.ToString();
                 }
-                catch { }
+                catch
+                {
+                    if (client != null)
+                    {
+                        client.AbortChannel();
+                    }
+                }
                 return Resources.PrintQueueStatus_Unknown;
             }
         }

@@ -26,6 +26,22 @@ namespace Dorveren.Cloud.Printing.UI
 		}
 
 		/// <summary>
+		/// Aborts the channel after a failed call, so it is not left open. Under Mono a client
+		/// that could not connect has no channel, and Abort tries to connect again and throws;
+		/// there is nothing to release then.
+		/// </summary>
+		internal void AbortChannel()
+		{
+			try
+			{
+				Abort();
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		/// <summary>
 		/// Logs the failure and rethrows it, so the caller decides how to report it.
 		/// </summary>
 		public List<string> GetAvailablePrinters(LNConnectionData connData)
@@ -137,22 +153,23 @@ namespace Dorveren.Cloud.Printing.UI
 			{
 				result = base.Channel.ExecuteCommand(command, arguments, fileName, timeout);
 			}
-			catch
+			catch (Exception ex)
 			{
-				return null;
+				// A failed call returns null, after the timeout is reset below.
+				Trace.TraceError("Query failed: {0}", ex.Message);
 			}
 
 			// These checks are exclusive and in this order, so a status with more than one flag
 			// set is logged only for the first one that is true.
-			if (result.FinishedNormally == true)
+			if (result?.FinishedNormally == true)
 			{
 				Trace.TraceInformation("Command returned with exit code {0}", result.ExitCode);
 			}
-			else if (result.TimeoutOccurred == true)
+			else if (result?.TimeoutOccurred == true)
 			{
 				Trace.TraceInformation("Command did not finish within timeout period");
 			}
-			else if (result.ErrorOccurred == true)
+			else if (result?.ErrorOccurred == true)
 			{
 				Trace.TraceInformation("Command ended with error: {0}", result.ErrorMessage);
 			}

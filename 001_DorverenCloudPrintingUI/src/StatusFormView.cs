@@ -31,6 +31,13 @@ namespace Dorveren.Cloud.Printing.UI
             UpdateControlButtons();
         }
 
+        protected override void OnShutdown(SyncStatus status)
+        {
+            base.OnShutdown(status);
+            // Detach so the root node stops updating the controls of a view that has shut down.
+            rootNode.StatusChanged -= new CloudPrintingRootNode.ServiceStatusChanged(rootNode_StatusChanged);
+        }
+
         // events
         void rootNode_StatusChanged()
         {

@@ -62,8 +62,16 @@ namespace Dorveren.Cloud.Printing.UI
 
 		private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			var results = e.Result as CompoundResult;
-			this.ShowFolderStatuses(results);
+			// A failed validation has no result; the statuses reported so far stay.
+			if (e.Error == null)
+			{
+				var results = e.Result as CompoundResult;
+				this.ShowFolderStatuses(results);
+			}
+			else
+			{
+				System.Diagnostics.Trace.TraceError("Unexpected exception during 'Test Folders': {0}", e.Error.Message);
+			}
 
 			this.Cursor = Cursors.Default;
 		}

@@ -149,7 +149,7 @@ namespace Dorveren.Cloud.Printing.UI {
 			} else if (ContainsIllegalSegments(archiveFolder)) {
 				results.ArchiveResult.IsOK = false;
 				results.ArchiveResult.Message = Resources.TestFolderStatus_illegalPath;
-			} else if (archiveFolder.TrimEnd('\\').Equals(sourceFolder.TrimEnd('\\'), StringComparison.OrdinalIgnoreCase)) {
+			} else if (archiveFolder.TrimEnd('\\').Equals((sourceFolder ?? string.Empty).TrimEnd('\\'), StringComparison.OrdinalIgnoreCase)) {
 				results.ArchiveResult.IsOK = false;
 				results.ArchiveResult.Message = Resources.TestFolderStatus_wrongArchive;
 			} else if (isUpload && !IsValidLocalPath(archiveFolder)) {

@@ -20,7 +20,8 @@ namespace Dorveren.Cloud.Printing.UI {
 
 		public void Initialize(FormView view) {
 			this.view = view as UploadFolderFormView;
-			// The target folder has no browse button on this form and can only be typed.
+			// The target is an LN folder, which the local folder browser cannot pick, so its
+			// browse button stays hidden and the folder is typed.
 			this.targetButton.Visible = false;
 		}
 

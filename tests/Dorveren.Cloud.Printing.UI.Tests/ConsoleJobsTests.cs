@@ -91,7 +91,7 @@ namespace Dorveren.Cloud.Printing.UI.Tests
         /// <summary>
         /// A user's click: the control's OnClick (a check box toggles, then raises Click).
         /// </summary>
-        static void Click(Control control)
+        internal static void Click(Control control)
         {
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
         }
@@ -99,7 +99,7 @@ namespace Dorveren.Cloud.Printing.UI.Tests
         /// <summary>
         /// Runs the action; the answer gets the modal form it shows, and closes it.
         /// </summary>
-        static void Modal(System.Action action, Action<Form> answer)
+        internal static void Modal(System.Action action, Action<Form> answer)
         {
             using (var timer = new Timer { Interval = 50 })
             {
@@ -130,6 +130,8 @@ namespace Dorveren.Cloud.Printing.UI.Tests
 
             // no configuration file: an empty tree
             Dispose();
+            // the closed console's status view no longer listens to the root node
+            Assert.Null(typeof(CloudPrintingRootNode).GetField("StatusChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root));
             Open(null);
             Assert.Empty(root.Children);
         }
@@ -183,6 +185,19 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             });
             Assert.Equal(new[] { "WARN", "b.log", "512KB", "4" }, written());
             Assert.Equal("b.log", c.logfileTextBox.Text);
+
+            // a file that cannot be written: the user is told
+            File.Delete(LogConfig);
+            Directory.CreateDirectory(LogConfig);
+            try
+            {
+                Modal(() => Click(c.configureButton), f => Click(f.AcceptButton as Button));
+            }
+            finally
+            {
+                Directory.Delete(LogConfig);
+            }
+            Assert.StartsWith(Resources.Error_SaveSettings_message.Split('{')[0], Assert.Single(asked));
         }
 
         [Fact]
@@ -272,6 +287,21 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             Assert.Equal(new[] { "z Enabled" }, Names(root));
             host.RunAction(root, "SaveConfig");
             Assert.Equal(new[] { "z" }, Saved("/cloudPrinting").ChildNodes.Cast<XmlElement>().Select(e => e.GetAttribute("name")));
+
+            // a file that cannot be written: the user is told, and the changes stay unsaved
+            File.Delete(ConfigFile);
+            Directory.CreateDirectory(ConfigFile);
+            try
+            {
+                host.Rename(root.Children[0], "y Enabled");
+                host.RunAction(root, "SaveConfig");
+            }
+            finally
+            {
+                Directory.Delete(ConfigFile);
+            }
+            Assert.StartsWith(Resources.Error_SaveSettings_message.Split('{')[0], Assert.Single(asked));
+            Assert.True(host.SnapIn.IsModified);
         }
 
         [Fact]

@@ -83,6 +83,14 @@ namespace Dorveren.Cloud.Printing.UI.Tests
                 Assert.Equal("/opt/my tools/print", control.commandTextBox.Text);
                 Assert.Equal("-q %f", control.argumentsTextBox.Text);
                 Assert.Equal(45, control.timeoutUpDown.Value);
+
+                // browsing starts in the command's folder: of a path in quotes, and none above a root folder
+                foreach (string command in new[] { "\"/opt/my tools/print\"", "/" })
+                {
+                    control.commandTextBox.Text = command;
+                    ConsoleJobsTests.Modal(() => ConsoleJobsTests.Click(control.browseButton), f => f.Close());
+                    Assert.Equal("/opt/my tools", control.openFileDialog.InitialDirectory);
+                }
             });
         }
 

@@ -50,6 +50,10 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             r = Validate(TestFoldersHelper.getHelperForDownload("", "out", "/arc", null, true));
             AssertResult(r.TargetResult, false, Resources.TestFolderStatus_invalidLocalPath);
             AssertResult(r.ArchiveResult, false, Resources.TestFolderStatus_invalidLnPath);
+            // no source at all: the archive is still checked
+            r = Validate(TestFoldersHelper.getHelperForDownload(null, "out", "/arc", null, true));
+            AssertResult(r.SourceResult, false, Resources.TestFolderStatus_notSpecified);
+            AssertResult(r.ArchiveResult, false, Resources.TestFolderStatus_invalidLnPath);
 
             // upload: source and archive local, target in LN
             r = Validate(TestFoldersHelper.getHelperForUpload("data", "/in", @"data\", null, true));

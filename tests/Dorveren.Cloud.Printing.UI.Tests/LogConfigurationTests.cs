@@ -37,6 +37,8 @@ namespace Dorveren.Cloud.Printing.UI.Tests
 
                 config.LogFileAbsolute = "/var/log/cp.log";
                 Assert.Equal("/var/log/cp.log", config.LogFile);
+                config.LogFileAbsolute = Path.Combine(folder, "my logs", "a.log");
+                Assert.Equal("my logs/a.log", config.LogFile);
             }
             finally
             {

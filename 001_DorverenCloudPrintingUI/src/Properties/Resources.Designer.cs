@@ -196,6 +196,24 @@ namespace Dorveren.Cloud.Printing.UI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Failed to save the settings, attempt failed with following message: &apos;{0}&apos;..
+        /// </summary>
+        internal static string Error_SaveSettings_message {
+            get {
+                return ResourceManager.GetString("Error_SaveSettings_message", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Saving settings failed.
+        /// </summary>
+        internal static string Error_SaveSettings_title {
+            get {
+                return ResourceManager.GetString("Error_SaveSettings_title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Failed to start the service, attempt failed with following message: &apos;{0}&apos;..
         /// </summary>
         internal static string Error_StartService_message {

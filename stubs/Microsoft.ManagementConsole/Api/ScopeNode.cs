@@ -22,7 +22,6 @@ namespace Microsoft.ManagementConsole
         public ScopeNode(bool hideExpandIcon)
         {
             this.hideExpandIcon = hideExpandIcon;
-            this.snapIn = SnapIn.constructing;
             this.Children = new ScopeNodeCollection(this);
             this.ViewDescriptions = new ViewDescriptionCollection();
             this.ActionsPaneItems = new ActionsPaneItemCollection();
@@ -51,8 +50,8 @@ namespace Microsoft.ManagementConsole
         public ScopeNode Parent { get; internal set; }
 
         /// <summary>
-        /// The snap-in of the tree this node is in; a node created while its snap-in is being
-        /// constructed reaches it before it is added.
+        /// The snap-in of the tree this node is in; null until the node is a snap-in's root node or
+        /// in its tree.
         /// </summary>
         public SnapIn SnapIn
         {

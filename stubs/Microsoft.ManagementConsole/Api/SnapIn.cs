@@ -16,17 +16,11 @@ namespace Microsoft.ManagementConsole
     /// </summary>
     public abstract class SnapIn
     {
-        /// <summary>
-        /// The snap-in whose constructor runs on this thread, so that nodes created there reach it.
-        /// </summary>
-        [ThreadStatic]
-        internal static SnapIn constructing;
         internal SnapInHost host;
         private ScopeNode rootNode;
 
         protected SnapIn()
         {
-            constructing = this;
             this.Console = new Advanced.Console();
             this.LargeImages = new SnapInImageList();
             this.SmallImages = new SnapInImageList();

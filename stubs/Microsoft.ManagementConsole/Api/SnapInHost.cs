@@ -29,7 +29,6 @@ namespace Microsoft.ManagementConsole
         public SnapInHost(Type snapInType)
         {
             this.SnapIn = (SnapIn)Activator.CreateInstance(snapInType);
-            SnapIn.constructing = null;
             this.SnapIn.host = this;
             this.SnapIn.OnInitialize();
         }
