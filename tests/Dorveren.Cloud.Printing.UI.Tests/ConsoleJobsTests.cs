@@ -117,6 +117,23 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             }
         }
 
+        /// <summary>
+        /// Runs the action while a folder stands where the file should be, so it cannot be written.
+        /// </summary>
+        static void Unwritable(string file, System.Action action)
+        {
+            File.Delete(file);
+            Directory.CreateDirectory(file);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Directory.Delete(file);
+            }
+        }
+
         [Fact]
         public void OpeningListsTheConnectionsAndTheStatusOfTheService()
         {
@@ -187,17 +204,8 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             Assert.Equal("b.log", c.logfileTextBox.Text);
 
             // a file that cannot be written: the user is told
-            File.Delete(LogConfig);
-            Directory.CreateDirectory(LogConfig);
-            try
-            {
-                Modal(() => Click(c.configureButton), f => Click(f.AcceptButton as Button));
-            }
-            finally
-            {
-                Directory.Delete(LogConfig);
-            }
-            Assert.StartsWith(Resources.Error_SaveSettings_message.Split('{')[0], Assert.Single(asked));
+            Unwritable(LogConfig, () => Modal(() => Click(c.configureButton), f => Click(f.AcceptButton as Button)));
+            ServiceJobsTests.AssertFormatted(Resources.Error_SaveSettings_message, Assert.Single(asked));
         }
 
         [Fact]
@@ -289,18 +297,12 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             Assert.Equal(new[] { "z" }, Saved("/cloudPrinting").ChildNodes.Cast<XmlElement>().Select(e => e.GetAttribute("name")));
 
             // a file that cannot be written: the user is told, and the changes stay unsaved
-            File.Delete(ConfigFile);
-            Directory.CreateDirectory(ConfigFile);
-            try
+            Unwritable(ConfigFile, () =>
             {
                 host.Rename(root.Children[0], "y Enabled");
                 host.RunAction(root, "SaveConfig");
-            }
-            finally
-            {
-                Directory.Delete(ConfigFile);
-            }
-            Assert.StartsWith(Resources.Error_SaveSettings_message.Split('{')[0], Assert.Single(asked));
+            });
+            ServiceJobsTests.AssertFormatted(Resources.Error_SaveSettings_message, Assert.Single(asked));
             Assert.True(host.SnapIn.IsModified);
         }
 

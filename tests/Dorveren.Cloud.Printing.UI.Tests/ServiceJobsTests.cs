@@ -134,7 +134,7 @@ namespace Dorveren.Cloud.Printing.UI.Tests
             return text;
         }
 
-        static void AssertFormatted(string format, string text)
+        internal static void AssertFormatted(string format, string text)
         {
             Assert.Matches("^" + Regex.Escape(format).Replace(@"\{0}", ".+") + "$", text);
         }
