@@ -134,9 +134,9 @@ namespace Dorveren.Cloud.Printing.UI
             ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_AddConnection,
                 Resources.SnapInAction_AddConnection_Description, 1, TAG_ADD_CONNECTION));
             ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_Save,
-                Resources.SnapInAction_Save_description, 3, "SaveConfig"));
+                Resources.SnapInAction_Save_description, (int)NodeMenuIcons.Save, "SaveConfig"));
             ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_Revert,
-                Resources.SnapInAction_Revert_description, 4, "Revert"));
+                Resources.SnapInAction_Revert_description, (int)NodeMenuIcons.Revert, "Revert"));
         }
 
         /// <summary>

@@ -148,7 +148,7 @@ namespace Dorveren.Cloud.Printing.UI
             this.connectionControl.allPrintersCheckBox.Checked = UseAllPrinters;
             // Goes through the NumericUpDown's Value setter, which rejects values outside its
             // Minimum and Maximum.
-            this.connectionControl.pollingIntervalUpDown.Value = (decimal)PollingInterval;
+            this.connectionControl.pollingIntervalUpDown.Value = PollingInterval;
             this.connectionControl.keepOpenCheckBox.Checked = KeepOpen;
 
             if (AuthenticationType == "Basic")
@@ -351,13 +351,13 @@ namespace Dorveren.Cloud.Printing.UI
                     tenantInJson = string.Empty;
                     JavaScriptSerializer javaScriptSerializer = new JavaScriptSerializer();
                     IDictionary<string, object> dictionary = javaScriptSerializer.Deserialize<Dictionary<string, object>>(jsonString);
-                    object obj = null;
-                    dictionary.TryGetValue("iu", out obj);
+                    object value = null;
+                    dictionary.TryGetValue("iu", out value);
                     // A key whose value is not a string gives null here instead of throwing.
-                    baseUrlInJson = obj as String;
-                    obj = null;
-                    dictionary.TryGetValue("ti", out obj);
-                    tenantInJson = obj as String;
+                    baseUrlInJson = value as String;
+                    value = null;
+                    dictionary.TryGetValue("ti", out value);
+                    tenantInJson = value as String;
                     return true;
                 }
                 catch

@@ -149,8 +149,8 @@ namespace Dorveren.Cloud.Printing.UI
             this.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_AddFileShare, Resources.SnapInAction_AddFileShare_description, 5, TAG_ADD_FILE_SHARE));
             this.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_AddDownloadFolder, Resources.SnapInAction_AddDownloadFolder_description, 6, TAG_ADD_DOWNLOAD_FOLDER));
             this.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_AddUploadFolder, Resources.SnapInAction_AddUploadFolder_description, 7, TAG_ADD_UPLOAD_FOLDER));
-            this.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_Save, Resources.SnapInAction_Save_description, 3, "SaveConfig"));
-            this.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_Revert, Resources.SnapInAction_Revert_description, 4, "Revert"));
+            this.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_Save, Resources.SnapInAction_Save_description, (int)NodeMenuIcons.Save, "SaveConfig"));
+            this.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(Resources.SnapInAction_Revert, Resources.SnapInAction_Revert_description, (int)NodeMenuIcons.Revert, "Revert"));
         }
 
         /// <summary>
@@ -549,7 +549,7 @@ namespace Dorveren.Cloud.Printing.UI
         /// </summary>
         private void AddDownloadFolder()
         {
-            (this.SnapIn as Dorveren.Cloud.Printing.UI.CloudPrintingSnapIn).HandleIsModified(); // must be called before modify
+            (this.SnapIn as CloudPrintingSnapIn).HandleIsModified(); // must be called before modify
             // The existing names cover both download and upload folders, because they share one
             // map and names must be unique across both.
             List<string> existingNames = this.transferFolderConfigurations.Keys.ToList();
@@ -578,7 +578,7 @@ namespace Dorveren.Cloud.Printing.UI
         /// </summary>
         private void AddUploadFolder()
         {
-            (this.SnapIn as Dorveren.Cloud.Printing.UI.CloudPrintingSnapIn).HandleIsModified(); // must be called before collection
+            (this.SnapIn as CloudPrintingSnapIn).HandleIsModified(); // must be called before collection
             List<string> existingNames = this.transferFolderConfigurations.Keys.ToList();
             AddUploadFolderDialog dialog = new AddUploadFolderDialog(existingNames);
             if (this.SnapIn.Console.ShowDialog(dialog) == DialogResult.OK)
@@ -1120,12 +1120,12 @@ namespace Dorveren.Cloud.Printing.UI
             // and the XML name attribute are changed together.
             if (!transferFolderConfigurations.ContainsKey(newName))
             {
-                XmlNode aXmlNode = null;
-                if (transferFolderConfigurations.TryGetValue(oldName, out aXmlNode))
+                XmlNode folderConfig = null;
+                if (transferFolderConfigurations.TryGetValue(oldName, out folderConfig))
                 {
                     transferFolderConfigurations.Remove(oldName);
-                    (aXmlNode as XmlElement).SetAttribute("name", newName);
-                    transferFolderConfigurations.Add(newName, aXmlNode);
+                    (folderConfig as XmlElement).SetAttribute("name", newName);
+                    transferFolderConfigurations.Add(newName, folderConfig);
                     SnapIn.IsModified = true;
                 }
             }
@@ -1150,15 +1150,15 @@ namespace Dorveren.Cloud.Printing.UI
         private void OnModelChange()
         {
             // Does nothing when no handler is subscribed.
-            if (m != null)
+            if (modelChange != null)
             {
-                m(this, EventArgs.Empty);
+                modelChange(this, EventArgs.Empty);
             }
         }
 
         #region event publisher
 
-        EventHandler m;  // Event
+        EventHandler modelChange;  // Event
 
         /// <summary>
         /// Event that fires when the model of this class changes
@@ -1167,31 +1167,31 @@ namespace Dorveren.Cloud.Printing.UI
         {
             add
             {
-                EventHandler handler2;
-                EventHandler m2 = m;
+                EventHandler snapshot;
+                EventHandler current = modelChange;
                 do
                 {
-                    handler2 = m2;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(handler2, value);
-                    // Lock-free add. The new delegate is combined with a snapshot of m and stored
-                    // only if m still equals that snapshot. Otherwise another thread changed m in
-                    // between, so the loop retries with the value it found. No subscription is
-                    // lost without a lock.
-                    m2 = System.Threading.Interlocked.CompareExchange(ref m, value2, handler2);
-                } while (m2 != handler2);
+                    snapshot = current;
+                    EventHandler combined = (EventHandler)Delegate.Combine(snapshot, value);
+                    // Lock-free add. The new delegate is combined with a snapshot of modelChange
+                    // and stored only if modelChange still equals that snapshot. Otherwise another
+                    // thread changed it in between, so the loop retries with the value it found.
+                    // No subscription is lost without a lock.
+                    current = System.Threading.Interlocked.CompareExchange(ref modelChange, combined, snapshot);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler handler2;
-                EventHandler m2 = m;
+                EventHandler snapshot;
+                EventHandler current = modelChange;
                 do
                 {
-                    handler2 = m2;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(handler2, value);
+                    snapshot = current;
+                    EventHandler reduced = (EventHandler)Delegate.Remove(snapshot, value);
                     // Same compare-and-swap retry as in add. Removing a handler that was never
-                    // added leaves m unchanged, and the loop ends after one pass.
-                    m2 = System.Threading.Interlocked.CompareExchange(ref m, value2, handler2);
-                } while (m2 != handler2);
+                    // added leaves modelChange unchanged, and the loop ends after one pass.
+                    current = System.Threading.Interlocked.CompareExchange(ref modelChange, reduced, snapshot);
+                } while (current != snapshot);
             }
         }
         

@@ -124,8 +124,8 @@ public class DownloadFolderFormView : TransferFolderFormView
         this.control.testButton.Enabled = false;
 
         // The folder's parent must be a ConnectionNode; otherwise the cast gives null.
-        var transferAndConnectionNode = this.node.Parent as ConnectionNode;
-        var lnConnectionData = transferAndConnectionNode.GetLnConnectionData();
+        var connectionNode = this.node.Parent as ConnectionNode;
+        var lnConnectionData = connectionNode.GetLnConnectionData();
 
         // The archive path is passed only while archiving is checked; otherwise it is an empty
         // string.

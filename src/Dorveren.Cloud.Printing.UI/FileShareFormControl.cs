@@ -153,18 +153,18 @@ namespace Dorveren.Cloud.Printing.UI {
         }
 
         /// <summary>
-        /// Runs on a worker thread, so it touches no controls. The packed order (command,
-        /// arguments, job path, timeout) must match the RunWorkerAsync argument.
+        /// Runs on a worker thread, so it touches no controls. The packed order (file, command,
+        /// arguments, timeout) must match the RunWorkerAsync argument.
         /// </summary>
         private void executeCommandWorker_DoWork(object sender, DoWorkEventArgs e) {
             object[] inputArguments = (object[])e.Argument;
-            string command = (string)inputArguments[0];
-            string arguments = (string)inputArguments[1];
-            string jobixmlPath = (string)inputArguments[2];
+            string filename = (string)inputArguments[0];
+            string command = (string)inputArguments[1];
+            string arguments = (string)inputArguments[2];
             int timeout = (int)inputArguments[3];
 
             BackgroundWorker worker = sender as BackgroundWorker;
-            e.Result = this.fileShareFormView.ExecuteCommandInBackground(worker, command, arguments, jobixmlPath, timeout);
+            e.Result = this.fileShareFormView.ExecuteCommandInBackground(worker, filename, command, arguments, timeout);
         }
 
         private void executeCommandWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
@@ -173,19 +173,18 @@ namespace Dorveren.Cloud.Printing.UI {
         }
 
         /// <summary>
-        /// Packed order: queue name, connection string, display name, timeout, cancel-on-error
-        /// flag.
+        /// Packed order: share path, command, arguments, timeout, delete-after-command flag.
         /// </summary>
         private void retryFailuresWorker_DoWork(object sender, DoWorkEventArgs e) {
             object[] inputArguments = (object[])e.Argument;
-            string queueName = (string)inputArguments[0];
-            string connectionString = (string)inputArguments[1];
-            string displayName = (string)inputArguments[2];
+            string shareUNC = (string)inputArguments[0];
+            string command = (string)inputArguments[1];
+            string arguments = (string)inputArguments[2];
             int timeout = (int)inputArguments[3];
-            bool cancelOnError = (bool)inputArguments[4];
+            bool deleteAfterCommand = (bool)inputArguments[4];
 
             BackgroundWorker worker = sender as BackgroundWorker;
-            e.Result = this.fileShareFormView.RetryFailuresInBackground(worker, queueName, connectionString, displayName, timeout, cancelOnError);
+            e.Result = this.fileShareFormView.RetryFailuresInBackground(worker, shareUNC, command, arguments, timeout, deleteAfterCommand);
         }
 
         private void retryFailuresWorker_ProgressChanged(object sender, ProgressChangedEventArgs e) {
@@ -194,14 +193,14 @@ namespace Dorveren.Cloud.Printing.UI {
         }
 
         /// <summary>
-        /// The result holds three counts in this order: ok, resubmitted errors, fresh errors.
+        /// The result holds three counts in this order: processed, succeeded, failed.
         /// </summary>
         private void retryFailuresWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
             int[] results = (int[])e.Result;
-            int okCount = results[0];
-            int resubmittedErrorCount = results[1];
-            int freshErrorCount = results[2];
-            this.fileShareFormView.ShowRetryFailuresResult(okCount, resubmittedErrorCount, freshErrorCount);
+            int total = results[0];
+            int succeeded = results[1];
+            int failed = results[2];
+            this.fileShareFormView.ShowRetryFailuresResult(total, succeeded, failed);
         }
 
         /// <summary>

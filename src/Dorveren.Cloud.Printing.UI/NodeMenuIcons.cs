@@ -1,7 +1,7 @@
 namespace Dorveren.Cloud.Printing.UI
 {
     /// <summary>
-    /// Image indices of the node actions, as the other nodes pass them.
+    /// Image indices of the node actions in the snap-in's image strips.
     /// </summary>
     internal enum NodeMenuIcons
     {

@@ -21,8 +21,7 @@ namespace Dorveren.Cloud.Printing.UI {
 
         public string PrintDestinationName {
             get {
-                T dest = this.PrintDestination;
-                return dest.UNCPath;
+                return this.PrintDestination.UNCPath;
             }
 
             set {
@@ -41,7 +40,7 @@ namespace Dorveren.Cloud.Printing.UI {
         /// </summary>
         public bool IsEnabled {
             get {
-                string enabledAttr = ((XmlElement)this.config).GetAttribute("enabled"); ;
+                string enabledAttr = this.Config.GetAttribute("enabled");
                 return !bool.FalseString.Equals(enabledAttr, StringComparison.OrdinalIgnoreCase);
             }
 
@@ -56,7 +55,7 @@ namespace Dorveren.Cloud.Printing.UI {
                     }
                 } else {
                     if (enabled == null) {
-                        ((XmlElement)this.config).SetAttribute("enabled", bool.FalseString.ToLower());
+                        this.Config.SetAttribute("enabled", bool.FalseString.ToLower());
                     } else {
                         enabled.Value = bool.FalseString.ToLower();
                     }
@@ -69,12 +68,12 @@ namespace Dorveren.Cloud.Printing.UI {
             this.EnabledStandardVerbs = StandardVerbs.Properties | StandardVerbs.Delete;
         }
 
-        public PrintDestinationNode(XmlNode fileShareConfig) : this() {
-            this.Initialize(fileShareConfig);
+        public PrintDestinationNode(XmlNode destinationConfig) : this() {
+            this.Initialize(destinationConfig);
         }
 
-        public virtual void Initialize(XmlNode fileShareConfig) {
-            this.config = fileShareConfig;
+        public virtual void Initialize(XmlNode destinationConfig) {
+            this.config = destinationConfig;
             this.ParseConfig();
             this.AddActions();
         }
@@ -84,14 +83,14 @@ namespace Dorveren.Cloud.Printing.UI {
         /// IsEnabled, which also refreshes the display name.
         /// </summary>
         protected virtual void ParseConfig() {
-            string path = ((XmlElement)this.config).GetAttribute("path");
+            string path = this.Config.GetAttribute("path");
 
             T dest = new T();
             dest.UNCPath = path;
 
             this.PrintDestination = dest;
 
-            string enabledAttr = ((XmlElement)this.config).GetAttribute("enabled");
+            string enabledAttr = this.Config.GetAttribute("enabled");
             this.IsEnabled = enabledAttr == null || !enabledAttr.Equals(bool.FalseString, StringComparison.InvariantCultureIgnoreCase);
         }
 
@@ -106,8 +105,8 @@ namespace Dorveren.Cloud.Printing.UI {
         }
 
         private void AddActions() {
-            this.ActionsPaneItems.Add(new Action(Properties.Resources.SnapInAction_Save, Properties.Resources.SnapInAction_Save_description, 3, "SaveConfig"));
-            this.ActionsPaneItems.Add(new Action(Properties.Resources.SnapInAction_Revert, Properties.Resources.SnapInAction_Revert_description, 4, "Revert"));
+            this.ActionsPaneItems.Add(new Action(Properties.Resources.SnapInAction_Save, Properties.Resources.SnapInAction_Save_description, (int)NodeMenuIcons.Save, "SaveConfig"));
+            this.ActionsPaneItems.Add(new Action(Properties.Resources.SnapInAction_Revert, Properties.Resources.SnapInAction_Revert_description, (int)NodeMenuIcons.Revert, "Revert"));
         }
 
         /// <summary>
@@ -117,13 +116,11 @@ namespace Dorveren.Cloud.Printing.UI {
         protected override void OnAction(Action action, AsyncStatus status) {
             switch ((string)action.Tag) {
             case "Revert":
-                CloudPrintingRootNode userRoot = (CloudPrintingRootNode)this.Parent.Parent;
-                userRoot.Reload();
+                ((CloudPrintingRootNode)this.Parent.Parent).Reload();
                 break;
 
             case "SaveConfig":
-                CloudPrintingRootNode root = (CloudPrintingRootNode)this.Parent.Parent;
-                root.Save();
+                ((CloudPrintingRootNode)this.Parent.Parent).Save();
                 break;
 
             default:

@@ -113,19 +113,17 @@ namespace Dorveren.Cloud.Printing.UI
 		internal PrintQueueStatus GetPrinterStatus(string uncPath)
 		{
 			Trace.TraceInformation("Trying to obtain the status of printer '{0}'", uncPath);
-			PrintQueueStatus result;
 			try
 			{
 				PrintQueueStatus status = base.Channel.GetPrinterStatus(uncPath);
 				Trace.TraceInformation("Status of printer '{0}' is '{1}'", new object[]{ uncPath, status.ToString() });
-				result = status;
+				return status;
 			}
 			catch (Exception ex)
 			{
 				Trace.TraceError("Query failed: {0}", ex.Message);
 				throw;
 			}
-			return result;
 		}
 		/// <summary>
 		/// Timeout is in minutes and is passed to the service unchanged. Only the client-side wait
@@ -193,7 +191,6 @@ namespace Dorveren.Cloud.Printing.UI
 		public bool DeleteFile(string filePath)
 		{
 			Trace.TraceInformation("Trying to delete file '{0}'", filePath);
-			bool result;
 			try
 			{
 				bool success = base.Channel.DeleteFile(filePath);
@@ -205,82 +202,73 @@ namespace Dorveren.Cloud.Printing.UI
 				{
 					Trace.TraceError("Failed to delete file '{0}'", filePath );
 				}
-				result = success;
+				return success;
 			}
 			catch (Exception ex)
 			{
 				Trace.TraceError("File deletion failed: {0}", ex.Message);
-				result = false;
+				return false;
 			}
-			return result;
 		}
 		public List<string> ListFolders(string parentFolder)
 		{
 			Trace.TraceInformation("Trying to list subfolders in local folder '{0}'", parentFolder);
-			List<string> result;
 			try
 			{
 				List<string> subfolders = base.Channel.ListFolders(parentFolder);
 				Trace.TraceInformation("Found {0} subfolders", subfolders.Count);
-				result = subfolders;
+				return subfolders;
 			}
 			catch (Exception ex)
 			{
 				Trace.TraceError("ListFolders failed: {0}", ex.Message);
 				throw;
 			}
-			return result;
 		}
 		public List<string> ListRemoteFolders(LNConnectionData connData, string parentFolder)
 		{
 			Trace.TraceInformation("Trying to list subfolders in remote folder '{0}'", parentFolder);
-			List<string> result;
 			try
 			{
 				List<string> subfolders = base.Channel.ListRemoteFolders(connData, parentFolder);
 				Trace.TraceInformation("Found {0} subfolders", subfolders.Count);
-				result = subfolders;
+				return subfolders;
 			}
 			catch (Exception ex)
 			{
 				Trace.TraceError("ListRemoteFolders failed: {0}", ex.Message);
 				throw;
 			}
-			return result;
 		}
 		public bool CreateFolder(string folderPath)
 		{
 			Trace.TraceInformation("Trying to create folder '{0}'", folderPath);
-			bool result;
 			try
 			{
 				bool success = base.Channel.CreateFolder(folderPath);
 				Trace.TraceInformation("CreateFolder returned '{0}'", success);
-				result = success;
+				return success;
 			}
 			catch (Exception ex)
 			{
 				Trace.TraceError("CreateFolder failed: {0}", ex.Message);
 				throw;
 			}
-			return result;
 		}
 		public bool CreateRemoteFolder(LNConnectionData connData, string folderPath)
 		{
 			Trace.TraceInformation("Trying to create remote folder '{0}'", folderPath);
-			bool result;
 			try
 			{
 				bool success = base.Channel.CreateRemoteFolder(connData, folderPath);
 				Trace.TraceInformation("CreateRemoteFolder returned '{0}'", success);
-				result = success;
+				return success;
 			}
 			catch (Exception ex)
 			{
 				Trace.TraceError("CreateRemoteFolder failed: {0}", ex.Message);
 				throw;
 			}
-			return result;
 		}
 		/// <summary>
 		/// IsUnknown is checked before Exists, so a folder that could not be checked is never
@@ -289,7 +277,6 @@ namespace Dorveren.Cloud.Printing.UI
 		public FolderStatus CheckFolder(string folderPath)
 		{
 			Trace.TraceInformation("Trying to get status of folder '{0}'", folderPath);
-			FolderStatus result;
 			try
 			{
 				FolderStatus status = base.Channel.CheckFolder(folderPath);
@@ -312,14 +299,13 @@ namespace Dorveren.Cloud.Printing.UI
 					statusMessage.Append("does not exist");
 				}
 				Trace.TraceInformation(statusMessage.ToString());
-				result = status;
+				return status;
 			}
 			catch (Exception ex)
 			{
 				Trace.TraceError("CheckFolder failed: {0}", ex.Message);
 				throw;
 			}
-			return result;
 		}
 		/// <summary>
 		/// The status is checked in the same order as in CheckFolder, against the folder seen
@@ -328,7 +314,6 @@ namespace Dorveren.Cloud.Printing.UI
 		public FolderStatus CheckRemoteFolder(LNConnectionData connData, string folderPath)
 		{
 			Trace.TraceInformation("Trying to get status of remote folder '{0}'", folderPath);
-			FolderStatus result;
 			try
 			{
 				FolderStatus status = base.Channel.CheckRemoteFolder(connData, folderPath);
@@ -351,14 +336,13 @@ namespace Dorveren.Cloud.Printing.UI
 					statusMessage.Append("does not exist");
 				}
 				Trace.TraceInformation(statusMessage.ToString());
-				result = status;
+				return status;
 			}
 			catch (Exception ex)
 			{
 				Trace.TraceError("CheckRemoteFolder failed: {0}", ex.Message);
 				throw;
 			}
-			return result;
 		}
 
 

@@ -240,7 +240,6 @@ namespace Dorveren.LN.WebClient
             // Disposing the content here also disposes the caller's request stream after the call.
             using (StreamContent requestContent = new StreamContent(requestStream))
             {
-                long contentSize = requestStream.Length;
                 HttpResponseMessage response = await m_httpClient.PostAsync(query.ToString(), requestContent);
 
                 var content = response.Content;
@@ -273,8 +272,7 @@ namespace Dorveren.LN.WebClient
                         // needs a seekable stream.
                         Logger.Info(ToPrettyXml(responseStream));
                     }
-                    var ret = new BDEResponse(responseStream, bdeReturnValue);
-                    return ret;
+                    return new BDEResponse(responseStream, bdeReturnValue);
                 }
 
                 HttpStatusCode statusCode = response.StatusCode;
@@ -318,7 +316,6 @@ namespace Dorveren.LN.WebClient
 
             using (StreamContent requestContent = new StreamContent(requestStream))
             {
-                long contentSize = requestStream.Length;
                 HttpResponseMessage response = await m_httpClient.PostAsync(query, requestContent);
 
                 var content = response.Content;

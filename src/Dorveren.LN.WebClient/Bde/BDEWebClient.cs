@@ -129,13 +129,12 @@ namespace Dorveren.LN.WebClient.Bde
       // reply is skipped unread.
       if (!bdeData.DiscardResponseData)
       {
-        if (dataAreaCallback == null)
-          dataAreaCallback = (reader) =>
-          {
-            // Show, Create, Change and Delete replies also come back as a list, so a single record
-            // ends up as the first element of DataArea.
-            responseMessage.DataArea = DeserializeDataArea<T>(reader, typeof(T));
-          };
+        dataAreaCallback = (reader) =>
+        {
+          // Show, Create, Change and Delete replies also come back as a list, so a single record
+          // ends up as the first element of DataArea.
+          responseMessage.DataArea = DeserializeDataArea<T>(reader, typeof(T));
+        };
       }
 
       BDEResponse result = await ExecuteMethodAsync(bdeData.BdeName, bdemethod, controlArea, bdeData.BdeModel, bdeData.DataArea, dataAreaCallback);
@@ -345,23 +344,23 @@ namespace Dorveren.LN.WebClient.Bde
     private void DeserializeFailureResponse(BDEResponse result)
     {
       //Deserialize the failure execution
-      XmlSerializer ser1 = new XmlSerializer(typeof(ResultMessage));
+      XmlSerializer serializer = new XmlSerializer(typeof(ResultMessage));
       result.ResponseStream.Position = 0;
-      result.ErrorResult = ser1.Deserialize(result.ResponseStream) as ResultMessage;
+      result.ErrorResult = serializer.Deserialize(result.ResponseStream) as ResultMessage;
     }
 
     private ControlArea DeserializeControlArea(XmlReader reader)
     {
-      XmlSerializer ser1 = new XmlSerializer(typeof(ControlArea));
-      ControlArea controlArea = ser1.Deserialize(reader) as ControlArea;
+      XmlSerializer serializer = new XmlSerializer(typeof(ControlArea));
+      ControlArea controlArea = serializer.Deserialize(reader) as ControlArea;
 
       return controlArea;
     }
 
     private InformationArea DeserializeInformationArea(XmlReader reader)
     {
-      XmlSerializer ser1 = new XmlSerializer(typeof(InformationArea));
-      InformationArea informationArea = ser1.Deserialize(reader) as InformationArea;
+      XmlSerializer serializer = new XmlSerializer(typeof(InformationArea));
+      InformationArea informationArea = serializer.Deserialize(reader) as InformationArea;
 
       return informationArea;
     }
@@ -369,7 +368,7 @@ namespace Dorveren.LN.WebClient.Bde
     private List<T> DeserializeDataArea<T>(XmlReader reader, Type type)
     {
       List<T> listData = new List<T>();
-      XmlSerializer ser1 = new XmlSerializer(type);
+      XmlSerializer serializer = new XmlSerializer(type);
       // Read before ReadStartElement, which consumes an empty DataArea element without any end tag
       // to wait for.
       bool isEmpty = reader.IsEmptyElement;
@@ -382,7 +381,7 @@ namespace Dorveren.LN.WebClient.Bde
           {
             // Each child element of DataArea is deserialized on its own subtree as one record of
             // type T; null results are dropped.
-            T listEntity = (T)ser1.Deserialize(reader.ReadSubtree());
+            T listEntity = (T)serializer.Deserialize(reader.ReadSubtree());
             if (listEntity != null)
             {
               listData.Add(listEntity);
