@@ -30,14 +30,12 @@ namespace Dorveren.Cloud.Printing.UI
         /// </summary>
         private void FillUsedNames()
         {
-            string printDestinationName;
             // get names of printers already created
             foreach (Microsoft.ManagementConsole.ScopeNode node in connectionNode.Children)
             {
                 if (node is PrinterNode)
                 {
-                    printDestinationName = (node as PrinterNode).PrintDestinationName;
-                    usedNames.Add(printDestinationName);
+                    usedNames.Add((node as PrinterNode).PrintDestinationName);
                 }
             }
         }

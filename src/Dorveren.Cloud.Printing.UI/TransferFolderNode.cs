@@ -94,8 +94,7 @@ namespace Dorveren.Cloud.Printing.UI {
 		}
 
 		private void AddActions() {
-			Microsoft.ManagementConsole.Action action = null;
-			action = new Microsoft.ManagementConsole.Action(Resources.SnapInAction_Save,
+			Microsoft.ManagementConsole.Action action = new Microsoft.ManagementConsole.Action(Resources.SnapInAction_Save,
 					Resources.SnapInAction_Save_description,
 					(int)NodeMenuIcons.Save, "SaveConfig");
 			base.ActionsPaneItems.Add(action);

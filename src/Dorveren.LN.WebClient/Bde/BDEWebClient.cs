@@ -119,11 +119,9 @@ namespace Dorveren.LN.WebClient.Bde
     /// <returns> BDEResponseData </returns>
     public async Task<BDEResponseData<T>> ExecuteMethodAsync<T>(BDERequestData<T> bdeData, string bdemethod)
     {
-      BDEResponseData<T> responseMessage;
-
       ControlArea controlArea = CreateControlArea<T>(bdeData);
 
-      responseMessage = new BDEResponseData<T>();
+      BDEResponseData<T> responseMessage = new BDEResponseData<T>();
       DataAreaReceived dataAreaCallback = null;
       // When the caller discards the reply data, no callback is passed and any DataArea in the
       // reply is skipped unread.
