@@ -38,9 +38,9 @@ namespace Dorveren.Cloud.Printing.UI
             control.deleteAfterCommandCheckbox.Checked = node.DeleteFileAfterCommand;
 
             // The timeout is stored signed: a positive value is an active timeout, a negative one
-            // is a disabled timeout that keeps its seconds.
+            // is a disabled timeout that keeps its minutes.
             var timeout = node.CommandTimeout;
-            // Zero or anything outside -999..999 falls back to a disabled 10 seconds, e.g. 5000 or
+            // Zero or anything outside -999..999 falls back to a disabled 10 minutes, e.g. 5000 or
             // a missing value shows 10 with the checkbox cleared.
             if (timeout == 0 || timeout > 999 || timeout < -999)
             {

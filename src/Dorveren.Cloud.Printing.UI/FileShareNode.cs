@@ -85,7 +85,7 @@ namespace Dorveren.Cloud.Printing.UI
                 int timeout;
                 var attribute = Config.GetAttribute("commandTimeout");
                 // An absent or unparsable value leaves timeout at 0, which the form view treats as
-                // a disabled 10 seconds.
+                // a disabled 10 minutes.
                 Int32.TryParse(attribute, out timeout);
                 return timeout;
             }
